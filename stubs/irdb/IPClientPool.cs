@@ -1,0 +1,48 @@
+// Stand-in for the irdb client pool, which is not in this repository. Safe from parallel threads.
+using System;
+using System.Collections.Concurrent;
+
+namespace irdb
+{
+    public class IPClientPool
+    {
+        private ConcurrentDictionary<string, ConcurrentBag<IPClient>> idle = new ConcurrentDictionary<string, ConcurrentBag<IPClient>>();
+
+        /// <summary>
+        /// An idle client for the connection string, or a newly connected one; null when it can't
+        /// connect.
+        /// </summary>
+        public IPClient getConnInstance(string connectionString)
+        {
+            IPClient c;
+            if (idle.GetOrAdd(connectionString, k => new ConcurrentBag<IPClient>()).TryTake(out c))
+                return c;
+            try
+            {
+                return new IPClient(connectionString);
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        public void returnConn(string connectionString, IPClient client)
+        {
+            idle.GetOrAdd(connectionString, k => new ConcurrentBag<IPClient>()).Add(client);
+        }
+
+        /// <summary>
+        /// Closes every idle client.
+        /// </summary>
+        public void closeAll()
+        {
+            foreach (var bag in idle.Values)
+            {
+                IPClient c;
+                while (bag.TryTake(out c))
+                    c.close();
+            }
+        }
+    }
+}

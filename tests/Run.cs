@@ -1,0 +1,36 @@
+using System.Diagnostics;
+using System.IO;
+
+namespace irdbTest.Tests
+{
+    /// <summary>
+    /// Runs the built program in a process of its own, since the
+    /// subprograms end theirs with Environment.Exit.
+    /// </summary>
+    static class Run
+    {
+        public static readonly string Sample = Path.Combine(System.AppContext.BaseDirectory, "sample.irdb");
+
+        static Process start(string dll, params string[] args)
+        {
+            var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true };
+            info.ArgumentList.Add(Path.Combine(System.AppContext.BaseDirectory, dll));
+            foreach (var a in args)
+                info.ArgumentList.Add(a);
+            return Process.Start(info);
+        }
+
+        /// <summary>
+        /// The program's exit code and all that it printed.
+        /// </summary>
+        public static (int code, string output) program(params string[] args)
+        {
+            using (var p = start("irdbTest.dll", args))
+            {
+                var output = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+                return (p.ExitCode, output);
+            }
+        }
+    }
+}
