@@ -1,10 +1,12 @@
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 
 namespace irdbTest.Tests
 {
     /// <summary>
-    /// Runs the built program in a process of its own, since the
+    /// Runs the built program, or the server stand-in, in a process of its own, since the
     /// subprograms end theirs with Environment.Exit.
     /// </summary>
     static class Run
@@ -31,6 +33,25 @@ namespace irdbTest.Tests
                 p.WaitForExit();
                 return (p.ExitCode, output);
             }
+        }
+
+        public static int freePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            var port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        /// <summary>
+        /// Starts the server stand-in on the port and returns once it listens.
+        /// </summary>
+        public static Process server(int port)
+        {
+            var p = start("irdb.dll", port.ToString());
+            p.StandardOutput.ReadLine();
+            return p;
         }
     }
 }
