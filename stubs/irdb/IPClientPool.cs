@@ -8,6 +8,11 @@ namespace irdb
     {
         private ConcurrentDictionary<string, ConcurrentBag<IPClient>> idle = new ConcurrentDictionary<string, ConcurrentBag<IPClient>>();
 
+        private ConcurrentBag<IPClient> idleFor(string connectionString)
+        {
+            return idle.GetOrAdd(connectionString, k => new ConcurrentBag<IPClient>());
+        }
+
         /// <summary>
         /// An idle client for the connection string, or a newly connected one; null when it can't
         /// connect.
@@ -15,7 +20,7 @@ namespace irdb
         public IPClient getConnInstance(string connectionString)
         {
             IPClient c;
-            if (idle.GetOrAdd(connectionString, k => new ConcurrentBag<IPClient>()).TryTake(out c))
+            if (idleFor(connectionString).TryTake(out c))
                 return c;
             try
             {
@@ -29,7 +34,7 @@ namespace irdb
 
         public void returnConn(string connectionString, IPClient client)
         {
-            idle.GetOrAdd(connectionString, k => new ConcurrentBag<IPClient>()).Add(client);
+            idleFor(connectionString).Add(client);
         }
 
         /// <summary>

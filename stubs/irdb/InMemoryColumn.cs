@@ -56,10 +56,11 @@ namespace irdb
             foreach (var v in values)
             {
                 int pos;
-                if (!positions.TryGetValue(v ?? DBNull.Value, out pos))
+                var key = v ?? DBNull.Value;
+                if (!positions.TryGetValue(key, out pos))
                 {
                     pos = distinct.Count;
-                    positions[v ?? DBNull.Value] = pos;
+                    positions[key] = pos;
                     distinct.Add(v);
                 }
                 index.Add(pos);

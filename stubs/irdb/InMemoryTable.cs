@@ -43,6 +43,11 @@ namespace irdb
             columns.Add(new InMemoryColumn { name = name });
         }
 
+        private bool sameColumns(InMemoryTable other)
+        {
+            return columns.Select(c => c.name).SequenceEqual(other.columns.Select(c => c.name));
+        }
+
         /// <summary>
         /// Adds a row to a decompiled table; DBNull becomes null.
         /// </summary>
@@ -86,7 +91,7 @@ namespace irdb
             errMsg = "";
             if (columns.Exists(c => c.index != null))
                 errMsg = "Table " + name + " is compiled and can't be appended to.";
-            else if (!columns.Select(c => c.name).SequenceEqual(other.columns.Select(c => c.name)))
+            else if (!sameColumns(other))
                 errMsg = "Table " + other.name + " has other columns than " + name + ".";
             if (errMsg.Length > 0)
                 return false;
@@ -105,7 +110,7 @@ namespace irdb
         /// </summary>
         public bool Compare(InMemoryTable other)
         {
-            if (!columns.Select(c => c.name).SequenceEqual(other.columns.Select(c => c.name)) || rowCount != other.rowCount)
+            if (!sameColumns(other) || rowCount != other.rowCount)
                 return false;
             for (int i = 0; i < columns.Count; i++)
                 for (int r = 0; r < rowCount; r++)
