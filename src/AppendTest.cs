@@ -83,6 +83,7 @@ namespace irdbTest
                 append.start();
                 var res1 = tbl3.appendTable(tbl2, true, out errMsg);
                 append.stop();
+                tbl3.setTableName(tbl.getTableName());
                 if (res1 == false)
                 {
                     Console.WriteLine(errMsg);

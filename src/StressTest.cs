@@ -120,10 +120,17 @@ namespace irdbTest
                 catch (Exception)
                 {
                     Console.WriteLine("Error reading from file " + file);
+                    sr.Close();
                     Environment.ExitCode = -1;
                     return;
                 }
                 sr.Close();
+            }
+            if (queries.Count == 0)
+            {
+                Console.WriteLine("No queries found in " + file);
+                Environment.ExitCode = -1;
+                return;
             }
             // Time everything.
             Timer all = new Timer(DBConfig.TestProg);
@@ -163,6 +170,7 @@ namespace irdbTest
             if (flag == false)
             {
                 Console.WriteLine("Could not Load database file");
+                c.remoteDisconnect();
                 return false;
             }
             c.remoteDisconnect();
@@ -185,8 +193,8 @@ namespace irdbTest
                         return;
                         // Create a random object.
                     Random rnd = new Random();
-                    // queries.Count must be above zero. If it is 0, Next always returns 0 and
-                    // indexing the list throws.
+                    // queries.Count must be above zero, which Run makes sure of. If it is 0, Next
+                    // always returns 0 and indexing the list throws.
                     int qNo = rnd.Next(queries.Count);
                     var sql = queries[qNo];
                     IPClient c1 = pool.getConnInstance(connectionString);

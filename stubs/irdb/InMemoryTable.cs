@@ -105,12 +105,12 @@ namespace irdb
         }
 
         /// <summary>
-        /// True when the column names and every value, row by row, are the same, whatever the
-        /// form and the table names.
+        /// True when the table names, the column names and every value, row by row, are the same,
+        /// whatever the form.
         /// </summary>
         public bool Compare(InMemoryTable other)
         {
-            if (!sameColumns(other) || rowCount != other.rowCount)
+            if (name != other.name || !sameColumns(other) || rowCount != other.rowCount)
                 return false;
             for (int i = 0; i < columns.Count; i++)
                 for (int r = 0; r < rowCount; r++)
