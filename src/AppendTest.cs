@@ -11,7 +11,7 @@ namespace irdbTest
     /// </summary>
     public class AppendTest
     {
-        public static void test464(string filename, double ratio)
+        public static void splitAndAppend(string filename, double ratio)
         {
             InMemoryDatabase d = new InMemoryDatabase(filename);
             var names = d.getTableNames();
@@ -138,7 +138,7 @@ namespace irdbTest
             }
             try
             {
-                test464(args[0], ratio);
+                splitAndAppend(args[0], ratio);
             }
             catch (Exception e)
             {

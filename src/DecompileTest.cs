@@ -6,7 +6,7 @@ namespace irdbTest
 
     public class DecompileTest
     {
-        public static void test460(string fileName)
+        public static void decompileAndCompile(string fileName)
         {
             InMemoryDatabase d = new InMemoryDatabase(fileName);
             var names = d.getTableNames();
@@ -53,7 +53,7 @@ namespace irdbTest
             }
             try
             {
-                test460(args[0]);
+                decompileAndCompile(args[0]);
             }
             catch (Exception e)
             {
