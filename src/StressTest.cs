@@ -47,8 +47,7 @@ namespace irdbTest
             }
             string file = args[3];
             string line;
-            // Right is an extension method that is not shown here. It is used to check the file
-            // extension without regard to case.
+            // Right (StringExtensions) is used to check the file extension without regard to case.
             if (String.Compare(file.Right(DBConfig.FileExt.Length), DBConfig.FileExt, true) == 0)
             {
                 Console.WriteLine("Using an InMemoryDatabase datasource for the queries.");
@@ -109,10 +108,10 @@ namespace irdbTest
                         line = line.Trim();
                         if (line.Length > 0)
                         {
-                            var reader = File.ReadAllText(line);
-                            if (reader.Length > 0)
+                            var query = File.ReadAllText(line);
+                            if (query.Length > 0)
                             {
-                                queries.Add(reader);
+                                queries.Add(query);
                             }
                         }
                     }
