@@ -119,11 +119,13 @@ namespace irdbTest
                 catch (Exception)
                 {
                     Console.WriteLine("Error reading from file " + file);
-                    sr.Close();
                     Environment.ExitCode = -1;
                     return;
                 }
-                sr.Close();
+                finally
+                {
+                    sr.Close();
+                }
             }
             if (queries.Count == 0)
             {
@@ -166,13 +168,12 @@ namespace irdbTest
             }
             string errmsg = "";
             flag = c.remoteLoad(out errmsg);
+            c.remoteDisconnect();
             if (flag == false)
             {
                 Console.WriteLine("Could not Load database file");
-                c.remoteDisconnect();
                 return false;
             }
-            c.remoteDisconnect();
             // The database is taken after disconnecting, and every pooled client runs its queries
             // against it.
             var database = c.getRemoteDatabase();
